@@ -96,11 +96,11 @@ public class GameManager : MonoBehaviour
         spawnedObstacle.SetRequirements(obstacleRequirements);
     }
     /// <summary>
-    /// x is a pose 1..3 and y a lane -2..2; Range with ints excludes its upper bound, so pose 4 and
-    /// pose 0 never come up.
+    /// x is a pose 1..4 and y a lane -2..2; Range with ints excludes its upper bound, so pose 0 never
+    /// comes up.
     /// </summary>
     Vector2Int GetRequirements(){
-        int x = UnityEngine.Random.Range(1, 4 ); 
+        int x = UnityEngine.Random.Range(1, 5 ); 
         int y = UnityEngine.Random.Range(-2, 3 ); 
         Debug.LogWarning("Requirements " + new Vector2Int(x, y));
         return new Vector2Int(x, y);
