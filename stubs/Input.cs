@@ -22,7 +22,6 @@ namespace UnityEngine.InputSystem
         {
             var asset = new InputActionAsset();
             using JsonDocument document = JsonDocument.Parse(json);
-            asset.name = document.RootElement.GetProperty("name").GetString();
             foreach (JsonElement map in document.RootElement.GetProperty("maps").EnumerateArray())
             {
                 foreach (JsonElement action in map.GetProperty("actions").EnumerateArray())
@@ -72,6 +71,6 @@ namespace UnityEngine.InputSystem
     public class InputActionReference : ScriptableObject
     {
         public InputAction action { get; private set; }
-        public static InputActionReference Create(InputAction action) => new InputActionReference { action = action, name = action.name };
+        public static InputActionReference Create(InputAction action) => new InputActionReference { action = action };
     }
 }

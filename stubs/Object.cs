@@ -84,7 +84,7 @@ namespace UnityEngine
         {
             var component = new T { gameObject = this };
             components.Add(component);
-            if (component is MonoBehaviour behaviour && StandIn.Awake(this)) behaviour.Enable();
+            if (component is MonoBehaviour behaviour && StandIn.Runs(this)) behaviour.Enable();
             return component;
         }
 

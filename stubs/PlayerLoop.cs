@@ -71,7 +71,7 @@ namespace UnityEngine
         }
 
         /// <summary>Whether scripts on this object run: it is active, in the scene and the scene is loaded.</summary>
-        internal static bool Awake(GameObject go)
+        internal static bool Runs(GameObject go)
         {
             Transform top = go.transform;
             while (top.parent != null) top = top.parent;
@@ -81,10 +81,9 @@ namespace UnityEngine
         /// <summary>Awake (once) and OnEnable on every script under an object that has become active.</summary>
         internal static void Activate(GameObject go)
         {
-            if (!Awake(go)) return;
+            if (!Runs(go)) return;
             foreach (MonoBehaviour behaviour in go.components.OfType<MonoBehaviour>().ToList()) behaviour.Enable();
-            foreach (Transform child in go.transform.children.ToList())
-                if (child.gameObject.activeSelf) Activate(child.gameObject);
+            foreach (Transform child in go.transform.children.ToList()) Activate(child.gameObject);
         }
 
         /// <summary>Every active, live object in the scene, parents before children.</summary>
