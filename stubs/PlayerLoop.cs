@@ -125,13 +125,16 @@ namespace UnityEngine
                     if (behaviour.Send("Start") is IEnumerator routine) StartCoroutine(behaviour, routine);
                 }
 
+            // Objects made or shown from here on are started next frame; the ones hidden on the way are skipped.
+            List<MonoBehaviour> running = Behaviours();
             Time.deltaTime = Time.fixedDeltaTime;
             for (; fixedClock + Time.fixedDeltaTime <= clock; fixedClock += Time.fixedDeltaTime)
-                foreach (MonoBehaviour behaviour in Behaviours()) behaviour.Send("FixedUpdate");
+                foreach (MonoBehaviour behaviour in running)
+                    if (behaviour.gameObject.activeInHierarchy) behaviour.Send("FixedUpdate");
             Time.deltaTime = dt * Time.timeScale;
 
-            foreach (MonoBehaviour behaviour in Behaviours())
-                if (behaviour.started && !behaviour.gameObject.destroyed && behaviour.gameObject.activeInHierarchy) behaviour.Send("Update");
+            foreach (MonoBehaviour behaviour in running)
+                if (behaviour.gameObject.activeInHierarchy) behaviour.Send("Update");
 
             foreach (Routine routine in routines.ToList())
                 if (routine.frame < Time.frameCount && clock >= routine.wakeAt) Resume(routine);
