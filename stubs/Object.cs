@@ -74,6 +74,7 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             if (activeSelf == value) return;
+            if (!value) StandIn.Deactivate(this);
             activeSelf = value;
             if (value) StandIn.Activate(this);
         }
@@ -176,6 +177,9 @@ namespace UnityEngine
     public class MonoBehaviour : Component
     {
         internal bool awoken, started;
+
+        /// <summary>A disabled script gets no Update or FixedUpdate; its coroutines go on.</summary>
+        public bool enabled { get; set; } = true;
 
         /// <summary>Runs the coroutine to its first yield at once; the player loop resumes it.</summary>
         public void StartCoroutine(IEnumerator routine) => StandIn.StartCoroutine(this, routine);

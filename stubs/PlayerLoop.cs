@@ -65,7 +65,11 @@ namespace UnityEngine
 
         static void Clear()
         {
-            foreach (GameObject root in roots.ToList()) Kill(root);
+            foreach (GameObject root in roots.ToList())
+            {
+                Deactivate(root);
+                Kill(root);
+            }
             routines.Clear();
             doomed.Clear();
         }
@@ -84,6 +88,14 @@ namespace UnityEngine
             if (!Runs(go)) return;
             foreach (MonoBehaviour behaviour in go.components.OfType<MonoBehaviour>().ToList()) behaviour.Enable();
             foreach (Transform child in go.transform.children.ToList()) Activate(child.gameObject);
+        }
+
+        /// <summary>OnDisable on every script under a running object that is about to be hidden or destroyed.</summary>
+        internal static void Deactivate(GameObject go)
+        {
+            if (!Runs(go)) return;
+            foreach (MonoBehaviour behaviour in go.components.OfType<MonoBehaviour>().ToList()) behaviour.Send("OnDisable");
+            foreach (Transform child in go.transform.children.ToList()) Deactivate(child.gameObject);
         }
 
         /// <summary>Every active, live object in the scene, parents before children.</summary>
@@ -130,11 +142,11 @@ namespace UnityEngine
             Time.deltaTime = Time.fixedDeltaTime;
             for (; fixedClock + Time.fixedDeltaTime <= clock; fixedClock += Time.fixedDeltaTime)
                 foreach (MonoBehaviour behaviour in running)
-                    if (behaviour.gameObject.activeInHierarchy) behaviour.Send("FixedUpdate");
+                    if (behaviour.enabled && behaviour.gameObject.activeInHierarchy) behaviour.Send("FixedUpdate");
             Time.deltaTime = dt * Time.timeScale;
 
             foreach (MonoBehaviour behaviour in running)
-                if (behaviour.gameObject.activeInHierarchy) behaviour.Send("Update");
+                if (behaviour.enabled && behaviour.gameObject.activeInHierarchy) behaviour.Send("Update");
 
             foreach (Routine routine in routines.ToList())
                 if (routine.frame < Time.frameCount && clock >= routine.wakeAt) Resume(routine);
@@ -144,6 +156,7 @@ namespace UnityEngine
                 if (entry.at <= clock)
                 {
                     doomed.Remove(entry);
+                    Deactivate(entry.target);
                     Kill(entry.target);
                 }
         }
