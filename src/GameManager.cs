@@ -39,6 +39,7 @@ public class GameManager : MonoBehaviour
 
     private float waitTime;
     private bool isClapMoment;
+    private bool isSpawning;
     private PlayerController player;
     void Start()
     {
@@ -58,23 +59,23 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Exits once isClapMoment is set, but only after the current wait ends, so one more obstacle
-    /// can spawn at the start of a clap moment.
+    /// Exits once isClapMoment is set, but only after the current wait ends; if the clap moment is
+    /// over by then, the loop goes on.
     /// </summary>
     IEnumerator SpawnObstacle(){
+        isSpawning = true;
 
         while(!isClapMoment){
             Debug.Log("obstacle spawned, time = " + waitTime);
             InstantiateObstacle();
-            UpdateTimer();
             yield return new WaitForSeconds(waitTime);
         }
         
+        isSpawning = false;
     }
     /// <summary>
-    /// Runs after every spawn, not after every point, so with an unchanged score the interval keeps
-    /// shrinking on each spawn while score % scoreToSpeedUp is 0, including at score 0.
-    /// scoreToSpeedUp of 0 throws a divide-by-zero.
+    /// Runs after every point, so the interval shrinks once each time the score reaches a multiple
+    /// of scoreToSpeedUp. scoreToSpeedUp of 0 throws a divide-by-zero.
     /// </summary>
     void UpdateTimer(){
         if(score % scoreToSpeedUp == 0){
@@ -109,6 +110,7 @@ public class GameManager : MonoBehaviour
     public void IncreaseScore(){
         score++;
         scoreText.text = score.ToString();
+        UpdateTimer();
     }
 
     /// <summary>
@@ -124,7 +126,7 @@ public class GameManager : MonoBehaviour
     }
     /// <summary>
     /// The clap is judged once, after clapTimer, on whatever pose the player holds then; spawning
-    /// then resumes.
+    /// then resumes, in a new loop only if the old one has exited.
     /// </summary>
     IEnumerator CheckClap(){
         yield return new WaitForSeconds(clapTimer);
@@ -132,6 +134,6 @@ public class GameManager : MonoBehaviour
         isClapMoment = false;
         clapWarning.SetActive(false);
         
-        StartCoroutine(SpawnObstacle());
+        if(!isSpawning) StartCoroutine(SpawnObstacle());
     }
 }

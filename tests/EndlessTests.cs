@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -54,6 +55,22 @@ public class EndlessTests
         Assert.Equal(new Vector2Int(4, 2), player.GetPlayerStatus());
         Assert.Equal(4f, GameObject.Find("PlayerGfx").transform.position.x);
     }
+
+    [Fact]
+    public void ObstaclesSpawnFromOneLoopOnAnIntervalThatHoldsUntilAScoreStep()
+    {
+        Host.Open("Endless");
+        // A clap moment shorter than the spawn wait: from 3 s to 3.5 s, with the next spawn due at 4 s.
+        var manager = UnityEngine.Object.FindFirstObjectByType<GameManager>();
+        typeof(GameManager).GetField("clapTimer", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(manager, 0.5f);
+        Host.Type("3.9");
+        Assert.Equal("1", Text("Score"));
+        Assert.Equal(0, Obstacles());
+        Host.Type("0.2");
+        Assert.Equal(1, Obstacles());
+    }
+
+    static int Obstacles() => StandIn.Roots.Count(go => go.name == "Obstacle(Clone)");
 
     [Fact]
     public void MissesCostLivesAndTheLastShowsGameOverAndStopsTime()
