@@ -32,6 +32,7 @@ public class HandmadePlayer : MonoBehaviour
     [SerializeField] private AudioSource bongo4;
 
     public Vector2Int playerStatus; 
+    private System.Action<InputAction.CallbackContext> onPose0, onPose1, onPose2, onPose3, onPose4, onPause;
 
     private HandmadeGameManager gameManager;
 
@@ -60,21 +61,31 @@ public class HandmadePlayer : MonoBehaviour
     }
 
     /// <summary>
-    /// The handlers are lambdas and never removed, so each enable adds another set of
+    /// The handlers are kept in fields and OnDisable removes them, so each enable holds one set of
     /// subscriptions.
     /// </summary>
     private void OnEnable()
     {
         // Pose 0 passes dir 0, so pressing it again in pose 0 moves nowhere.
-        pose0.action.performed += context => ChangePose(0, 0);
+        pose0.action.performed += onPose0 = context => ChangePose(0, 0);
         // Poses 1 and 2 step left (-1), poses 3 and 4 step right (+1); the bongo plays whether the
         // pose changes or the lane does.
-        pose1.action.performed += context => { ChangePose(1, -1); bongo1.Play(); };
-        pose2.action.performed += context => { ChangePose(2, -1); bongo2.Play(); };
-        pose3.action.performed += context => { ChangePose(3, 1); bongo3.Play(); };
-        pose4.action.performed += context => { ChangePose(4, 1); bongo4.Play(); };
+        pose1.action.performed += onPose1 = context => { ChangePose(1, -1); bongo1.Play(); };
+        pose2.action.performed += onPose2 = context => { ChangePose(2, -1); bongo2.Play(); };
+        pose3.action.performed += onPose3 = context => { ChangePose(3, 1); bongo3.Play(); };
+        pose4.action.performed += onPose4 = context => { ChangePose(4, 1); bongo4.Play(); };
 
-        pause.action.performed += context => TogglePause();
+        pause.action.performed += onPause = context => TogglePause();
+    }
+
+    private void OnDisable()
+    {
+        pose0.action.performed -= onPose0;
+        pose1.action.performed -= onPose1;
+        pose2.action.performed -= onPose2;
+        pose3.action.performed -= onPose3;
+        pose4.action.performed -= onPose4;
+        pause.action.performed -= onPause;
     }
 
     private void ChangePose(int newDance, int dir)

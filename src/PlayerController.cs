@@ -30,6 +30,7 @@ public class PlayerController : MonoBehaviour
     public GameObject gameOver;
 
     public Vector2Int playerStatus; 
+    private System.Action<InputAction.CallbackContext> onPose0, onPose1, onPose2, onPose3, onPose4, onPause;
 
     private GameManager gameManager;
 
@@ -55,14 +56,24 @@ public class PlayerController : MonoBehaviour
 
     private void OnEnable()
     {
-        // Each subscription is a new lambda and is never removed, so re-enabling adds duplicates.
-        pose0.action.performed += context => ChangePose(0, 0);
-        pose1.action.performed += context => { ChangePose(1, -1); bongo1.Play(); };
-        pose2.action.performed += context => { ChangePose(2, -1); bongo2.Play(); };
-        pose3.action.performed += context => { ChangePose(3, +1); bongo3.Play(); };
-        pose4.action.performed += context => { ChangePose(4, +1); bongo4.Play(); };
+        // Each handler is kept so that OnDisable removes it; re-enabling subscribes one set again.
+        pose0.action.performed += onPose0 = context => ChangePose(0, 0);
+        pose1.action.performed += onPose1 = context => { ChangePose(1, -1); bongo1.Play(); };
+        pose2.action.performed += onPose2 = context => { ChangePose(2, -1); bongo2.Play(); };
+        pose3.action.performed += onPose3 = context => { ChangePose(3, +1); bongo3.Play(); };
+        pose4.action.performed += onPose4 = context => { ChangePose(4, +1); bongo4.Play(); };
 
-        pause.action.performed += context => TogglePause();
+        pause.action.performed += onPause = context => TogglePause();
+    }
+
+    private void OnDisable()
+    {
+        pose0.action.performed -= onPose0;
+        pose1.action.performed -= onPose1;
+        pose2.action.performed -= onPose2;
+        pose3.action.performed -= onPose3;
+        pose4.action.performed -= onPose4;
+        pause.action.performed -= onPause;
     }
 
     private void ChangePose(int newDance, int dir)

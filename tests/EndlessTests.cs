@@ -48,7 +48,12 @@ public class EndlessTests
     {
         Host.Open("Endless");
         var player = UnityEngine.Object.FindFirstObjectByType<PlayerController>();
-        for (int i = 0; i < 5; i++) Host.Type("d");
+        // Hidden and shown again, the player keeps one set of key handlers: the first key only switches pose.
+        player.gameObject.SetActive(false);
+        player.gameObject.SetActive(true);
+        Host.Type("d");
+        Assert.Equal(new Vector2Int(1, 0), player.GetPlayerStatus());
+        for (int i = 0; i < 4; i++) Host.Type("d");
         Assert.Equal(new Vector2Int(1, -2), player.GetPlayerStatus());
         Assert.Equal(-4f, GameObject.Find("PlayerGfx").transform.position.x);
         for (int i = 0; i < 7; i++) Host.Type("k");

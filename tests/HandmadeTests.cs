@@ -21,7 +21,12 @@ public class HandmadeTests
         Host.Open("HandmadeGameplay");
         Host.Type("1.1");
         Assert.NotNull(GameObject.Find("NewObst(Clone)"));
+        // Hidden and shown again, the player keeps one set of key handlers: the first key only switches pose.
+        var player = Object.FindFirstObjectByType<HandmadePlayer>();
+        player.gameObject.SetActive(false);
+        player.gameObject.SetActive(true);
         Host.Type("d");
+        Assert.Equal(new Vector2Int(1, 0), player.GetPlayerStatus());
         Host.Type("d");
         Assert.Equal("1", Text("Score"));
         Assert.NotNull(GameObject.Find("GoodTime"));
