@@ -48,9 +48,9 @@ public class Obstacle : MonoBehaviour
         // After lifetime the player is judged; a miss costs one life.
         yield return new WaitForSeconds(lifetime);
         player.CheckPlayerStatus(currentRequirements);
+        // Update stops here, so a match in the 0.1 s before destruction doesn't judge it again.
+        enabled = false;
         
-        // Destruction comes 0.1 s after the check, so an exact match in that gap can make Update
-        // score the obstacle again.
         yield return new WaitForSeconds(0.1f);
         Destroy(gameObject);
     }
