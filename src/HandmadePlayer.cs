@@ -91,7 +91,6 @@ public class HandmadePlayer : MonoBehaviour
     private void ChangePose(int newDance, int dir)
     {
         int oldDance = playerStatus.x;
-        int oldPos = playerStatus.y;
 
         // Repeating the current pose is the only way to move lanes.
         if(oldDance == newDance){

@@ -79,7 +79,6 @@ public class PlayerController : MonoBehaviour
     private void ChangePose(int newDance, int dir)
     {
         int oldDance = playerStatus.x;
-        int oldPos = playerStatus.y;
 
         if(oldDance == newDance){
             UpdatePlayerPos(dir);
