@@ -128,30 +128,30 @@ public class GameManagerRhythmRuntime : MonoBehaviour
 
         // The upper bound is exclusive, so the values are -100 to 99: 100 negative and 100
         // non-negative, an even left/right split.
-        int mult = Random.Range(-100, 100);
+        int sideRoll = Random.Range(-100, 100);
 
-        int pos;
-        int isDestraOSinistra;
+        int side;
+        int sideAngleX;
 
-        if(mult < 0)
+        if(sideRoll < 0)
         {
-            pos = -1;
-            isDestraOSinistra = 0;
+            side = -1;
+            sideAngleX = 0;
         }
         else
         {
-            pos = 1;
+            side = 1;
             // The right-side spawn gets 180 degrees more on X, which flips its local axes relative
             // to the left side.
-            isDestraOSinistra = 180;
+            sideAngleX = 180;
         }
 
         Vector3 spawnAngles = spawnPosition.eulerAngles;
 
         Instantiate(
             prefabToSpawn,
-            new Vector3(spawnPosition.position.x * pos, spawnPosition.position.y, spawnPosition.position.z),
-            Quaternion.Euler(spawnAngles.x + isDestraOSinistra, spawnAngles.y, spawnAngles.z)
+            new Vector3(spawnPosition.position.x * side, spawnPosition.position.y, spawnPosition.position.z),
+            Quaternion.Euler(spawnAngles.x + sideAngleX, spawnAngles.y, spawnAngles.z)
         );
     }
 
